@@ -106,7 +106,7 @@ namespace Extensions
         /// <summary>
         /// Определениее наличия расширения elktrExt в текущей установке
         /// </summary>
-        private bool elctrExtEnabled
+        private bool elktrExtEnabled
         {
             // The configuration file is read on every access, so a change to the setting affects
             // the next call.
@@ -121,7 +121,7 @@ namespace Extensions
         private bool GeneralOp(object flags)
         {
             // When the add-on is not installed each operation does nothing and reports success.
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 elktrExt.elktrExt.GeneralOp(flags);
             }
@@ -134,7 +134,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool InitExtensions()
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 elktrExt.elktrExt.InitExtension();
             }
@@ -147,7 +147,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool UserLogin()
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 elktrExt.elktrExt.UserLogin();
             }
@@ -161,7 +161,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool GetDBSpec(ref HostServices.DatastoreSpec dsSpec)
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 dsSpec = elktrExt.elktrExt.GetDBSpec();
             }
@@ -175,7 +175,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool SelectProjectDB(ref HostServices.DatastoreSpec dsSpec)
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 dsSpec = elktrExt.elktrExt.SelectProjectDB();
                 // A null specification from the add-on counts as failure, so the host can tell a
@@ -193,7 +193,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool SetAppFlags()
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 elktrExt.elktrExt.SetAppFlags();
             }
@@ -207,7 +207,7 @@ namespace Extensions
         private ExtensionOpResult LoadAppSettings()
         {
             System.IO.MemoryStream mstream = null;
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 mstream = elktrExt.elktrExt.LoadAppSettings();
             }
@@ -222,7 +222,7 @@ namespace Extensions
         /// <returns>Результат вызова</returns>
         private bool SaveAppSettings()
         {
-            if (elctrExtEnabled)
+            if (elktrExtEnabled)
             {
                 // Only here and in SelectProjectDB can the add-on report failure without throwing.
                 return elktrExt.elktrExt.SaveAppSettings();
